@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class FlyingModeTransform : MonoBehaviour
+{
+    public void FinishFlyingMode()
+    {
+        // Same call as a Neverland obstacle hit.
+        Ship.Inst.FinishFlyingMode(false);
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Unity stores enum fields by number, so keep this order.
+/// </summary>
+public enum PowerUpType {
+    Health, Damage, Coins
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class UISplashScreen : MonoBehaviour {
+
+    public bool debug;
+    public UILoadingScreen loadingScreen;
+    public Image callezoBrothersSplash;
+    public Sprite[] splashImages;
+
+    void Start() {
+    }
+
+}
