@@ -108,7 +108,7 @@ public class CannonFlightMode : Cannon
 		// first argument is travel time: distance divided by cannonballSpeed.
 		if (efmTgt)
 		{
-			efmTgt.Damage(((efmTgt.t.position - pfx.transform.position).magnitude / cannonballSpeed), damage, efmTgt.t);
+			efmTgt.Damage(((efmTgt.t.position - pfx.transform.position).magnitude / cannonballSpeed), damage, efmTgt.t, 1f);
 		}
 	}
 }

@@ -21,8 +21,8 @@ public class CannonRegular : Cannon
 
 	public override void Init()
 	{
-		mainReticle.chargeBar.SetMaxValue(maxChargeTime);
-		ironSightsReticle.chargeBar.SetMaxValue(maxChargeTime);
+		mainReticle.chargeBar.SetMaxValue(maxChargeTime, false);
+		ironSightsReticle.chargeBar.SetMaxValue(maxChargeTime, false);
 
 		showAllHelp = false;
 

@@ -101,7 +101,7 @@ public class CannonSniper : Cannon {
             return;
         reloadBar.SetMaxValue(100f, false);
         reloadScreen.SetActive(true);
-        StartCoroutine(ZennoNix.TimerLoop(reloadTime, UpdateBar, FinishReload));
+        StartCoroutine(EdUtils.TimerLoop(reloadTime, UpdateBar, FinishReload));
         reloadClickable = false;
         AudioController.Play("Reload");
     }

@@ -46,7 +46,7 @@ public class CannonballTrail : MonoBehaviour {
         origScale = t.localScale;
         t.localScale = Vector3.zero;
 
-        StartCoroutine(ZennoNix.TimerLoop(scaleUpTime, s => {
+        StartCoroutine(EdUtils.TimerLoop(scaleUpTime, s => {
             t.localScale = Vector3.Lerp(Vector3.zero, origScale, s);
         }, () => {
             t.localScale = origScale;

@@ -11,5 +11,5 @@ public enum OverflowAction {
 /// Unity stores enum fields by number, so reordering levels changes saved references.
 /// </summary>
 public enum Level {
-    CannonCharge, CannonMachine, FlyingMode1, CannonSniper, FlyingMode2, FlyingMode3, Neverland
+    CannonCharge, CannonMachine, FlyingMode1, CannonSniper, FlyingMode2, FlyingMode3, Neverland, NeverlandFlight
 }

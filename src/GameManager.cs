@@ -317,6 +317,7 @@ public class GameManager : MonoBehaviour {
         AudioController.Play("Music_Splash");
         AudioController.SetCategoryVolume("SFX", 0f);
         CannonControl.ControlEnabled = false;
+        StartCoroutine(PowerUpTimer());
 
         if (Muted) {
             // When starting muted, this runs the mute button's click listeners once, so the button
@@ -983,6 +984,15 @@ public class GameManager : MonoBehaviour {
         Paused = false;
     }
 
+    // Cannon rounds get a power-up at random intervals, until powerUpLatestSpawnTime into the round.
+    IEnumerator PowerUpTimer() {
+        while (true) {
+            yield return new WaitForSeconds(UnityEngine.Random.Range(minPowerUpInterval, maxPowerUpInterval));
+            if (State == GameState.InGame && !GameScripter.CurrentFlightMode && Ship.TweenTimer < powerUpLatestSpawnTime)
+                SpawnPowerUp();
+        }
+    }
+
     public void SpawnPowerUp() {
         if (EnemyManager.Inst.BlimpActive) return; // blimp/mecha battle, no power ups
         
@@ -992,7 +1002,7 @@ public class GameManager : MonoBehaviour {
         var power = Pooling.Instantiate(powerUps[UnityEngine.Random.Range((Ship.Inst.healthBar.NormalisedValue == 1f ? 1 : 0), 3)], Ship.Inst.T);
         // The power-up spawns on the side the cannon faces, mirrored on x, at a random z within
         // the configured range.
-        power.localPosition = new Vector3(powerUpSpawnDistance * (CannonControl.Inst.CurrentCannon.direction == CannonControl.Direction.Left ? -1 : 1), powerUpSpawnHeight, UnityEngine.Random.Range(minPowerUpZ, maxPowerUpZ));
+        power.localPosition = new Vector3(powerUpSpawnDistance * (CannonControl.Inst.CurrentCannon.direction == Direction.Left ? -1 : 1), powerUpSpawnHeight, UnityEngine.Random.Range(minPowerUpZ, maxPowerUpZ));
         power.GetComponent<PowerUp>().Init();
     }
 

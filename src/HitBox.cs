@@ -49,8 +49,6 @@ public class HitBox : MonoBehaviour {
   public void Hit (float timeTilHit, float damage, float damageForce) {
 	if (this.dead) return;
 
-	// OnTriggerEnter already doubles the cannon damage, so a cannonball hit under DoubleDamage is
-	// doubled twice here.
 	if (CannonControl.DoubleDamage) damage*=2;
 
 	if (this.enemy)
@@ -108,7 +106,7 @@ public class HitBox : MonoBehaviour {
 		this.cm = (CannonMachine)CannonControl.Inst.CurrentCannon;
 
 		// The tiny delay still defers the damage by at least one frame through the coroutine.
-		this.Hit(0.0001f, CannonControl.DoubleDamage ? this.cm.Damage * 2f: this.cm.Damage, this.cm.impactForce);
+		this.Hit(0.0001f, this.cm.Damage, this.cm.impactForce);
 
 		Pooling.Instantiate(EnemyManager.Inst.mgBulletImpact, c.transform.position, Quaternion.identity);
 
