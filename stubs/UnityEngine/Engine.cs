@@ -119,6 +119,7 @@ namespace UnityEngine
         internal static void ComponentAdded(Component c)
         {
             if (!(c is MonoBehaviour mb)) return;
+            if (c.GetType().Assembly != engineAssembly) InitSerialized(c);
             behaviours.Add(mb);
             if (deferring == 0 && mb.gameObject.activeInHierarchy) Wake(mb);
         }
@@ -310,6 +311,27 @@ namespace UnityEngine
             for (Type t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Transform) && t != typeof(RectTransform); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (engineType ? !f.IsInitOnly && !f.IsNotSerialized : Serialized(f)) f.SetValue(to, Remap(f.GetValue(from), map));
+        }
+
+        /// <summary>As Unity's serialiser does, a script's serialized arrays, lists, strings, curves
+        /// and plain classes are never null.</summary>
+        static void InitSerialized(object o)
+        {
+            for (Type t = o.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!Serialized(f) || f.GetValue(o) != null) continue;
+                    Type ft = f.FieldType;
+                    object v = null;
+                    if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
+                    else if (ft == typeof(string)) v = "";
+                    else if (ft == typeof(AnimationCurve)) v = new AnimationCurve();
+                    else if (ft == typeof(Gradient)) v = new Gradient();
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
+                    else if (ft.IsClass && ft.IsSerializable && ft.Assembly != engineAssembly && ft.Assembly != typeof(object).Assembly && !typeof(Object).IsAssignableFrom(ft))
+                        v = RuntimeHelpers.GetUninitializedObject(ft);
+                    if (v != null) f.SetValue(o, v);
+                }
         }
 
         static bool Serialized(FieldInfo f)
