@@ -158,7 +158,7 @@ public static partial class Scene
         b.weaponDamagePerFinalLoop = 2f;
         b.firingIntervalPerRound = new[] { new Enemy.FiringInterval(4f, 6f), new Enemy.FiringInterval(3.5f, 5f), new Enemy.FiringInterval(3f, 4.5f) };
         b.firingIntervalPerFinalLoop = new Enemy.FiringInterval(-0.2f, -0.2f);
-        b.diveRemovalDepth = -15f;
+        b.diveRemovalDepth = -120f;
         b.spawnLocalOffset = new Vector3(160, 40, 80);
         b.fightLocalOffset = new Vector3(90, 25, 10);
         b.entryTime = 4f;

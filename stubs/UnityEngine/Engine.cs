@@ -248,6 +248,7 @@ namespace UnityEngine
         #region Instantiate
         internal static Object Instantiate(Object original, Vector3? position, Quaternion? rotation, Transform parent)
         {
+            if (original is Material material) return new Material(material);
             GameObject src = original is Component oc ? oc.gameObject : (GameObject)original;
             Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             deferring++;
