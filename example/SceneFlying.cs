@@ -40,7 +40,7 @@ public static partial class Scene
         f.flyingModeFogEnd = 400f;
         f.horizontalMovementRange = 8f;
         f.verticalMovementRange = 4f;
-        f.touchSensitivity = 0.05f;
+        f.touchSensitivity = 0.5f;
         f.flyMaxDelta = 5f;
         f.smoothing = 0.5f;
         f.velocityDamping = 0.1f;

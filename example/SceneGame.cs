@@ -116,7 +116,7 @@ public static partial class Scene
         Animator camAnim = Anim(go, Clip("Intro", 2f),
             Clip("CannonMachine_NeverlandFlight", 1f).On(0.5f, "SwitchModelsIntoFlyingMode"),
             Clip("CannonSniper_NeverlandFlight", 1f).On(0.5f, "SwitchModelsIntoFlyingMode"),
-            Clip("NeverlandFlight_NeverlandFlight", 1f).On(0.2f, "CloudTransition"),
+            Clip("NeverlandFlight_NeverlandFlight", 1f).On(0.2f, "CloudTransition").On(0.5f, "SwitchModelsIntoFlyingMode"),
             Clip("NeverlandFlight_CannonSniper", 1f).On(0.5f, "SwitchModelsOutOfFlyingMode"),
             Clip("NeverlandFlight_CannonCharge", 1f).On(0.5f, "SwitchModelsOutOfFlyingMode"),
             Clip("Cam_Neverland_In", 1f),
@@ -239,8 +239,8 @@ public static partial class Scene
         sniper.zoomable = true;
         sniper.platformT = sniper.xRotatingParts[0].rotatingTransform;
         sniper.barrelT = sniper.yRotatingParts[0].rotatingTransform;
-        sniper.barrelIronSightsRotFactor = 0.5f;
-        sniper.platformIronSightsRotFactor = 0.5f;
+        sniper.barrelIronSightsRotFactor = 1f;
+        sniper.platformIronSightsRotFactor = 1f;
         sniper.actualCannonEnd = sniper.cannonEnd;
         sniper.cannonShotPrefab = Effect("SniperFlash");
         GameObject bullet = Go("SniperTrail");
@@ -257,7 +257,7 @@ public static partial class Scene
         sniper.driftRecenterFactor = 1f;
         sniper.driftSpeed = 1f;
         sniper.driftDamping = 0.5f;
-        sniper.recoilMultiplier = 0.5f;
+        sniper.recoilMultiplier = 0.05f;
         sniper.recoilTime = 0.3f;
         sniper.minVerticalRecoil = 0.5f;
         sniper.maxVerticalRecoil = 1f;
@@ -298,7 +298,7 @@ public static partial class Scene
             if (level == global::Level.CannonSniper) System.Array.Reverse(loop);
             iTweenPath path = Path("Track_" + level, paths.transform, loop);
             Vector3[] spots = { iTween.PointOnPath(loop, 0.02f), iTween.PointOnPath(loop, 0.12f), iTween.PointOnPath(loop, 0.24f), iTween.PointOnPath(loop, 0.36f) };
-            GameObject[][] waves = { new[] { planeFormation }, new[] { planePairFormation }, new[] { planeFormation, planePairFormation }, new[] { blimpFormation } };
+            GameObject[][] waves = { new[] { planeFormation }, new[] { planePairFormation }, new[] { planeFormation, planePairFormation }, new[] { level == global::Level.CannonSniper ? blimpLeftFormation : blimpFormation } };
             for (int i = 0; i < spots.Length; i++)
             {
                 GameObject s = Go("Spawner_" + level + "_" + i, tracks.transform, spots[i]);
@@ -331,7 +331,7 @@ public static partial class Scene
         gm.chargeCannonMinDamagePerUpgrade = new[] { 20f, 24f, 28f, 32f, 36f, 40f };
         gm.chargeCannonMaxDamagePerUpgrade = new[] { 60f, 70f, 80f, 90f, 100f, 110f };
         gm.machineCannonDamagePerUpgrade = new[] { 5f, 6f, 7f, 8f, 9f, 10f };
-        gm.sniperCannonDamagePerUpgrade = new[] { 50f, 60f, 70f, 80f, 90f, 100f };
+        gm.sniperCannonDamagePerUpgrade = new[] { 80f, 90f, 100f, 110f, 120f, 130f };
         gm.costPerUpgradeLevel = new[] { 50, 100, 150, 200, 250, 300 };
         gm.costPerRepairsUsed = new int[30];
         for (int i = 0; i < gm.costPerRepairsUsed.Length; i++) gm.costPerRepairsUsed[i] = 40 + 20 * i;

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// </summary>
 public static partial class Scene
 {
-    static GameObject planePrefab, blimpPrefab, flightEnemyPrefab, markerPrefab, engineMarkerPrefab;
+    static GameObject planePrefab, blimpPrefab, blimpLeftPrefab, blimpLeftFormation, flightEnemyPrefab, markerPrefab, engineMarkerPrefab;
     static GameObject planeFormation, planePairFormation, blimpFormation, flightFormation, flightSplinePrefab;
     static GameObject[] powerUpPrefabs;
 
@@ -15,11 +15,13 @@ public static partial class Scene
         markerPrefab = Marker();
         engineMarkerPrefab = Prefab(Ui("EngineMarker", null));
         planePrefab = Plane();
-        blimpPrefab = Blimp();
+        blimpPrefab = Blimp(1f);
+        blimpLeftPrefab = Blimp(-1f);
         flightEnemyPrefab = FlightEnemy();
         planeFormation = Formation("Formation_Three", planePrefab, new Vector3(0, 0, 0), new Vector3(-30, 15, 0), new Vector3(30, 15, 0));
         planePairFormation = Formation("Formation_Pair", planePrefab, new Vector3(-15, 5, 0), new Vector3(15, 5, 0));
         blimpFormation = Formation("Formation_Blimp", blimpPrefab, Vector3.zero);
+        blimpLeftFormation = Formation("Formation_BlimpLeft", blimpLeftPrefab, Vector3.zero);
         flightFormation = Formation("Formation_Flight", flightEnemyPrefab, new Vector3(0, 4, 0), new Vector3(-8, 4, 0));
         flightSplinePrefab = Go("FlightFormationLocator");
         Add<EnemyFlightModeFormationTransform>(flightSplinePrefab);
@@ -96,7 +98,7 @@ public static partial class Scene
         p.anim = Anim(go, Clip("Fly", 1f, true), Clip("Corkscrew", 1f));
         p.healthPerRound = new[] { 40f, 60f, 80f };
         p.healthPerFinalLoop = 20f;
-        p.weaponDamagePerRound = new[] { 4f, 6f, 8f };
+        p.weaponDamagePerRound = new[] { 2f, 3f, 4f };
         p.weaponDamagePerFinalLoop = 2f;
         p.firingIntervalPerRound = new[] { new Enemy.FiringInterval(3f, 5f), new Enemy.FiringInterval(2.5f, 4f), new Enemy.FiringInterval(2f, 3.5f) };
         p.firingIntervalPerFinalLoop = new Enemy.FiringInterval(-0.2f, -0.2f);
@@ -146,21 +148,22 @@ public static partial class Scene
         return Prefab(go);
     }
 
-    static GameObject Blimp()
+    /// <summary>The boss on the ship's right (side 1) or left (side -1).</summary>
+    static GameObject Blimp(float side)
     {
-        GameObject go = Go("Blimp");
+        GameObject go = Go(side > 0 ? "Blimp" : "BlimpLeft");
         EnemyBlimp b = Add<EnemyBlimp>(go);
         b.enemyType = Enemy.EnemyType.Blimp;
         b.t = go.transform;
-        b.healthPerRound = new[] { 150f, 220f, 300f };
+        b.healthPerRound = new[] { 150f, 160f, 200f };
         b.healthPerFinalLoop = 60f;
-        b.weaponDamagePerRound = new[] { 5f, 7f, 9f };
+        b.weaponDamagePerRound = new[] { 3f, 4f, 5f };
         b.weaponDamagePerFinalLoop = 2f;
         b.firingIntervalPerRound = new[] { new Enemy.FiringInterval(4f, 6f), new Enemy.FiringInterval(3.5f, 5f), new Enemy.FiringInterval(3f, 4.5f) };
         b.firingIntervalPerFinalLoop = new Enemy.FiringInterval(-0.2f, -0.2f);
         b.diveRemovalDepth = -120f;
-        b.spawnLocalOffset = new Vector3(160, 40, 80);
-        b.fightLocalOffset = new Vector3(90, 25, 10);
+        b.spawnLocalOffset = new Vector3(160 * side, 40, 80);
+        b.fightLocalOffset = side > 0 ? new Vector3(90, 25, 10) : new Vector3(-90, 4, 0);
         b.entryTime = 4f;
         b.entryCurve = Curve(0, 0, 1, 1);
         b.driftWanderFactor = 2f;

@@ -109,7 +109,7 @@ public static partial class Scene
         sniper.reloadBar = Bar("ReloadBar", sniper.reloadScreen.transform, 100f, false);
         sniper.reloadRt = (RectTransform)sniper.reloadBar.transform;
         sniper.markerRt = (RectTransform)Ui("ReloadMarker", sniper.reloadScreen.transform).transform;
-        sniper.reloadButton = Btn("Reload", hud, sniper.Reload, false).gameObject;
+        sniper.reloadButton = Btn("ReloadButton", hud, sniper.Reload, false).gameObject;
         sniper.ammoIndicator = Ui("Ammo", hud, false);
         sniper.ammoAnimators = new Animator[5];
         sniper.ammoIcons = new Image[5];

@@ -709,6 +709,7 @@ public class GameManager : MonoBehaviour {
         CannonControl.Inst.SetCannon(GameScripter.CurrentCannon);
 
         UIScreenManager.Inst.DisableScreen("Upgrade");
+        UIScreenManager.Inst.DisableScreen("Completed");
         healthbarAnim.SetTrigger("Idle");
 
         UIScreenManager.Inst.EnableScreen("Health");

@@ -112,6 +112,7 @@ public class Ship : MonoBehaviour {
 
     public void FinishFlyingMode(bool dead) {
         iTween.Stop(flyingModeTransform.gameObject);
+        T.localScale = Vector3.one;
         GameManager.Inst.FinishFlyingMode();
         if (!dead) {
             NextLevel();
