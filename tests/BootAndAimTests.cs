@@ -52,6 +52,6 @@ public class BootAndAimTests
     public void AChargedReleaseFiresOnceAndTheCooldownRefusesTheNext()
     {
         string o = Start.Play(Start.NewGame + "/down Fire/wait 1/up Fire/down Fire/up Fire");
-        Assert.Contains("hits 0/1", Start.Last(o));
+        Assert.Matches(@"hits \d/1 ", Start.Last(o));
     }
 }

@@ -42,5 +42,24 @@ static class Start
     }
 
     /// <summary>A new game through the first play's help, in control of the charge cannon.</summary>
-    public const string NewGame = "wait 3/click Play/wait 1/click HelpCharge1Next/click HelpCharge2Close/wait 4";
+    public const string NewGame = "wait 3/click Play/wait 1/click HelpCharge1Next/click HelpCharge2Close/wait 3.1";
+
+    const string AimUp = "/touch 800 500/wait 0.05/touch 800 700/wait 0.05/touch 800 760/wait 0.05/touch 750 800/wait 0.05/lift";
+    const string Charge = "/down Fire/wait 1/up Fire/wait 0.5";
+    const string Snipe = "/down Fire/up Fire/wait 0.6";
+
+    /// <summary>The charge cannon's round: the first waves, then the blimp shot down; ends on the upgrade screen.</summary>
+    public const string ChargeRound = "wait 3/click Play/wait 1/click HelpCharge1Next/click HelpCharge2Close/wait 26" + AimUp + Charge + Charge + Charge + Charge + Charge + "/wait 8";
+
+    /// <summary>From the upgrade screen, the machine cannon's round won.</summary>
+    public const string MachineRound = "/click Continue/wait 3/click HelpMachineClose/wait 22" + AimUp + "/down Fire/wait 6/up Fire/wait 6";
+
+    /// <summary>From the upgrade screen, the first flying level flown.</summary>
+    public const string Flying1 = "/click Continue/wait 3/wait 22/wait 3";
+
+    /// <summary>From the upgrade screen, the sniper's round won.</summary>
+    public const string SniperRound = "/click Continue/wait 3/click HelpSniper1Next/click HelpSniper2Close/wait 3/down Fire/up Fire/wait 26" + Snipe + Snipe + Snipe + Snipe + Snipe + "/wait 3" + Snipe + Snipe + Snipe + Snipe + Snipe + "/wait 8";
+
+    /// <summary>From the sniper's upgrade screen, the second and third flying levels flown.</summary>
+    public const string Flying23 = "/click Continue/wait 3/wait 25/click Continue/wait 3/wait 25";
 }

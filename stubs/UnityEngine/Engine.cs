@@ -25,6 +25,7 @@ namespace UnityEngine
         /// <summary>Builds the scene through builder, then wakes its objects, as a scene load does.</summary>
         public static void Load(Action builder)
         {
+            Unload();
             sceneBuilder = builder;
             deferring++;
             try { builder(); }
@@ -79,11 +80,15 @@ namespace UnityEngine
             if (loadPending)
             {
                 loadPending = false;
-                foreach (GameObject go in objects.ToArray()) if (go.transform.parentField == null) DestroyNow(go);
-                coroutines.Clear();
-                timers.Clear();
                 Load(sceneBuilder);
             }
+        }
+
+        static void Unload()
+        {
+            foreach (GameObject go in objects.ToArray()) if (go.transform.parentField == null) DestroyNow(go);
+            coroutines.Clear();
+            timers.Clear();
         }
 
         static bool Runs(MonoBehaviour mb) { return !mb.destroyed && mb.enabledField && mb.gameObject.activeInHierarchy; }
