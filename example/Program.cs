@@ -114,6 +114,7 @@ public static class Program
         {
             Transform steered = GameScripter.CurrentLevel == Level.Neverland ? FlyingModeGame.Inst.panT : FlyingModeGame.Inst.shipT;
             s.Append("\n  flight " + F(Ship.FlightTweenPosition * 100f) + "% steered " + V(steered.localPosition) + " ship scale " + F(Ship.Inst.T.localScale.x));
+            if (GameScripter.CurrentLevel == Level.Neverland) s.Append(" rope " + FlyingModeGame.Inst.ropeLine.positions.Length + " points");
         }
         return s.ToString();
     }

@@ -51,8 +51,8 @@ static class Start
     /// <summary>The charge cannon's round: the first waves, then the blimp shot down; ends on the upgrade screen.</summary>
     public const string ChargeRound = "wait 3/click Play/wait 1/click HelpCharge1Next/click HelpCharge2Close/wait 26" + AimUp + Charge + Charge + Charge + Charge + Charge + "/wait 8";
 
-    /// <summary>From the upgrade screen, the machine cannon's round won.</summary>
-    public const string MachineRound = "/click Continue/wait 3/click HelpMachineClose/wait 22" + AimUp + "/down Fire/wait 6/up Fire/wait 6";
+    /// <summary>From the upgrade screen, a repair bought and the machine cannon's round won.</summary>
+    public const string MachineRound = "/click BuyRepair/click Continue/wait 3/click HelpMachineClose/wait 22" + AimUp + "/down Fire/wait 6/up Fire/wait 6";
 
     /// <summary>From the upgrade screen, the first flying level flown.</summary>
     public const string Flying1 = "/click Continue/wait 3/wait 22/wait 3";
