@@ -64,7 +64,7 @@ public static partial class Scene
         Transform settings = Screen("Settings").transform;
         gm.muteButton = Btn("Mute", settings, gm.ToggleMute);
         UIToggle toggle = Add<UIToggle>(gm.muteButton.gameObject);
-        toggle.active = true;
+        toggle.active = false;
         toggle.onTarget = Img("SoundOn", gm.muteButton.transform).gameObject;
         toggle.offTarget = Img("SoundOff", gm.muteButton.transform).gameObject;
         gm.muteButton.onClick.AddListener(toggle.Toggle);

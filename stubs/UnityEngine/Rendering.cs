@@ -40,7 +40,8 @@ namespace UnityEngine
 
     public class Shader : Object
     {
-        public static int globalMaximumLOD = int.MaxValue;
+        static int lod = int.MaxValue;
+        public static int globalMaximumLOD { get { return lod; } set { lod = value; Debug.Log("Shader LOD " + value); } }
     }
 
     public class Texture : Object { }

@@ -1,0 +1,198 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Jobs 17 to 19 and the rules the jobs rest on, in the scene the start builds, run in this
+/// process: each test loads the scene anew.
+/// </summary>
+public class SceneRuleTests
+{
+    static SceneRuleTests()
+    {
+        Environment.SetEnvironmentVariable("PLAYERPREFS", System.IO.Path.GetTempFileName());
+        UnityEngine.Debug.Output = s => { };
+    }
+
+    static void Run(float seconds) { for (int i = 0; i < Math.Round(seconds * 60); i++) Engine.Step(); }
+
+    static void Load(float dpi = 401f)
+    {
+        Screen.width = 1920;
+        Screen.height = 1080;
+        Screen.dpi = dpi;
+        LowEndDevice.IsLowEnd = LowEndDevice.AndroidResLowered = false;
+        GameManager.ChargeCannonPlayed = true;
+        Engine.Load(Scene.Game);
+        Run(3f);
+    }
+
+    static bool Active(string name) { return Engine.Find(name).activeInHierarchy; }
+
+    [Fact]
+    public void ALowEndDeviceSwitchesItsListsOffAndLowersTheResolutionAFrameLater()
+    {
+        Load(200f);
+        Assert.True(LowEndDevice.IsLowEnd);
+        Assert.False(Active("HighEndWater"));
+        Assert.False(Active("Birds"));
+        Assert.Equal(0, Shader.globalMaximumLOD);
+        Assert.Equal(1229, Screen.width);
+        GameManager.Inst.StartGame();
+        Run(0.1f);
+        Assert.False(GameScripter.CurrentScenery.transform.Find("Detail").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ADeviceAt333DpiOrMoreKeepsEverythingOn()
+    {
+        Load(333f);
+        Assert.False(LowEndDevice.IsLowEnd);
+        Assert.True(Active("HighEndWater"));
+        GameManager.Inst.StartGame();
+        Run(0.1f);
+        Assert.True(GameScripter.CurrentScenery.transform.Find("Detail").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void SceneryOutOfViewIsSwitchedOffAndOnAgainInView()
+    {
+        Load();
+        GameObject rock = Engine.Find("Rock2");
+        Transform menuCam = Engine.Find("MenuCamLocator").transform;
+        menuCam.rotation = Quaternion.LookRotation(Vector3.up);
+        Run(0.1f);
+        Assert.False(rock.activeSelf);
+        menuCam.LookAt(rock.transform.position);
+        Run(0.1f);
+        Assert.True(rock.activeSelf);
+    }
+
+    [Fact]
+    public void TheSmallPartsDoTheirWork()
+    {
+        Load();
+        Light lantern = Engine.Find("Lantern").GetComponent<Light>();
+        float before = lantern.intensity;
+        Run(0.5f);
+        Assert.InRange(lantern.intensity, 0.5f, 1.5f);
+        Assert.NotEqual(before, lantern.intensity);
+
+        Assert.NotEqual(1f, Engine.Find("Flag").GetComponent<Animator>().speed);
+        Transform quad = Engine.Find("Vignette").transform.GetChild(0);
+        Assert.Equal(0.4f, quad.GetComponent<Renderer>().material.GetFloat("_Intensity"));
+        Assert.Equal(16f / 9f, quad.localScale.x / quad.localScale.y, 2);
+
+        UIImageMaterialModifier modifier = Engine.Find("WaterShimmer").GetComponent<UIImageMaterialModifier>();
+        Assert.Equal(0.5f, modifier.image.material.GetFloat("_Shimmer"));
+
+        Assert.True(Engine.Find("SoundOn").activeSelf);
+        Engine.Find("Mute").GetComponent<Button>().onClick.Invoke();
+        Assert.False(Engine.Find("SoundOn").activeSelf);
+        Assert.True(Engine.Find("SoundOff").activeSelf);
+        Assert.True(GameManager.Muted);
+        Engine.Find("Mute").GetComponent<Button>().onClick.Invoke();
+
+        ((RectTransform)Engine.Find("Handle").transform).anchoredPosition = new Vector2(50, -150);
+        Run(0.05f);
+        Assert.Equal("Horizontal: 0.5", Engine.Find("JoystickHorizontal").GetComponent<Text>().text);
+        Assert.Equal(-1f, UIJoystickControl.inputVertical);
+
+        Assert.False(Engine.Find("DebugPanel").activeSelf);
+
+        UIScreenCrack crack = Engine.Find("ScreenCrack").GetComponent<UIScreenCrack>();
+        crack.ShowJam();
+        Assert.Equal("Flash", crack.vignetteAnim.CurrentState);
+
+        CameraShake.Inst.ShakeCam(0.5f, 1f);
+        Assert.NotEqual(Vector3.zero, CameraShake.Inst.ShakePos);
+        Run(0.6f);
+        Assert.Equal(Vector3.zero, CameraShake.Inst.ShakePos);
+    }
+
+    [Fact]
+    public void AZeppelinObstacleMovesOnlyOnceTheShipIsNear()
+    {
+        Load();
+        GameObject round = Engine.Find("FlyingMode1_Round0");
+        round.SetActive(true);
+        Transform zeppelin = round.transform.Find("Zeppelin");
+        Vector3 start = zeppelin.position;
+        Run(0.5f);
+        Assert.Equal(start, zeppelin.position);
+        Ship.Inst.T.position = start - new Vector3(0, 0, 50);
+        Run(0.5f);
+        Assert.Equal(start.z - 1f, zeppelin.position.z, 2);
+    }
+
+    [Fact]
+    public void PurchasesCostMoreEachLevelStopAtFiveAndRefuseWhenShort()
+    {
+        Load();
+        GameManager.Inst.StartGame();
+        UIScreenManager.Inst.EnableScreen("Upgrade");
+        GameManager.Inst.AddScore(800);
+        for (int i = 0; i < 6; i++) GameManager.Inst.PurchaseAccuracy();
+        Assert.Equal(5, GameManager.AccuracyLevel);
+        Assert.Equal(800 - 50 - 100 - 150 - 200 - 250, GameManager.CurrentScore);
+        Assert.False(UIUpgradeScreen.Inst.accuracyButton.activeSelf);
+        GameManager.Inst.PurchaseMaxHealth();
+        Assert.Equal(1, GameManager.MaxHealthLevel);
+        Assert.Equal(120f, Ship.MaxHealth);
+        GameManager.Inst.PurchaseDamage();
+        Assert.Equal(0, GameManager.DamageLevel);
+        Assert.Equal(0, GameManager.CurrentScore);
+    }
+
+    [Fact]
+    public void TheFinalLoopWrapsItsLevelsAndEnemiesGrowPastTheirTables()
+    {
+        Load();
+        GameManager.Inst.StartGame();
+        for (int i = 0; i < 7; i++) GameScripter.Inst.LevelFinished();
+        Assert.True(GameScripter.FinalLoop);
+        Assert.Equal(Level.CannonCharge, GameScripter.CurrentLevel);
+        Assert.Equal(3, GameManager.Difficulty);
+        EnemyPlane plane = Engine.Find("Spawner_CannonCharge_0").GetComponent<EnemySpawner>().formationsPerLap[0].formations[0]
+            .GetComponent<EnemyFormation>().enemyLocators[0].enemyPrefab.GetComponent<EnemyPlane>();
+        Assert.Equal(80f + 20f, plane.StartingHealth);
+        Assert.Equal(40f + 3f, plane.StartingSpeed);
+        Assert.Equal(1.8f, plane.StartingFiringInterval.min, 3);
+        for (int i = 0; i < 3; i++) GameScripter.Inst.LevelFinished();
+        Assert.Equal(Level.CannonCharge, GameScripter.CurrentLevel);
+        Assert.Equal(4, GameManager.Difficulty);
+    }
+
+    [Fact]
+    public void TwoLethalHitsOnTheBlimpScoreItOnce()
+    {
+        Load();
+        GameManager.Inst.StartGame();
+        EnemyManager.Inst.SpawnEnemies(Engine.Find("Spawner_CannonCharge_3").GetComponent<EnemySpawner>().formationsPerLap[0].formations[0]);
+        EnemyBlimp blimp = UnityEngine.Object.FindObjectOfType<EnemyBlimp>();
+        Transform body = blimp.transform.Find("Body");
+        int before = GameManager.CurrentScore;
+        blimp.Damage(0.1f, 500f, body, 1f);
+        blimp.Damage(0.1f, 500f, body, 1f);
+        Assert.Equal(before + 100, GameManager.CurrentScore);
+        Run(0.5f);
+        Assert.Equal(before + 100, GameManager.CurrentScore);
+    }
+
+    [Fact]
+    public void ThePowerUpTimerCountsDownAndEndsTheBonus()
+    {
+        Load();
+        GameManager.Inst.StartGame();
+        Run(4f);
+        GameManager.Inst.StartDoubleCoins("PowerUp_End");
+        Assert.True(GameManager.DoubleCoins);
+        Assert.Equal("0:15", GameManager.Inst.coinsText.text);
+        Run(9.5f);
+        Assert.Equal("0:05", GameManager.Inst.coinsText.text);
+        Run(5.6f);
+        Assert.False(GameManager.DoubleCoins);
+        Assert.Equal("0:00", GameManager.Inst.coinsText.text);
+    }
+}
