@@ -11,10 +11,10 @@ public class TankTests
         Assert.StartsWith("tank at (0,0,2.5) trail offset 1.25 | TrailLeft 30 points, last (-1,0,1.5)", l[1]);
         Assert.StartsWith("tank at (2,0,2.5) trail offset 1.25 | TrailLeft 31 points, last (1,0,1.5)", l[3]);
         Assert.Equal("  projectile at (2,1,4.6)", l[6]);
-        Assert.Equal("  projectile at (2,1,8.93)", l[11]);
-        Assert.StartsWith("> wait 0.5", l[12]);
-        Assert.Equal("  projectile at (2,1,8.3)", l[18]);
-        Assert.StartsWith("tank at (2,0,12.3)", l[20]);
-        Assert.Equal(21, l.Length - 1);
+        Assert.Equal("  projectile at (2,1,8.93)", l[12]);
+        Assert.StartsWith("> wait 0.5", l[13]);
+        Assert.Equal("  projectile at (2,1,8.3)", l[19]);
+        Assert.StartsWith("tank at (2,0,12.3)", l[21]);
+        Assert.Equal(22, l.Length - 1);
     }
 }
