@@ -143,17 +143,6 @@ namespace UnityEngine
         public Keyframe[] keys;
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
-        public static AnimationCurve Linear(float t0, float v0, float t1, float v1)
-        {
-            float s = (v1 - v0) / (t1 - t0);
-            return new AnimationCurve(new Keyframe(t0, v0, 0f, s), new Keyframe(t1, v1, s, 0f));
-        }
-
-        public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1)
-        {
-            return new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1));
-        }
-
         public int length { get { return keys.Length; } }
 
         /// <summary>Cubic Hermite between keys with their tangents; clamped outside the keys.</summary>

@@ -25,7 +25,6 @@ namespace UnityEngine
 
         public static void Destroy(Object o) { Engine.Destroy(o, 0f); }
         public static void Destroy(Object o, float t) { Engine.Destroy(o, t); }
-        public static void DontDestroyOnLoad(Object o) { }
 
         public static Object Instantiate(Object original) { return Engine.Instantiate(original, null, null, null); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Instantiate(original, position, rotation, null); }
@@ -94,7 +93,6 @@ namespace UnityEngine
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
 
         public void SetActive(bool value) { Engine.SetActive(this, value); }
-        public bool CompareTag(string t) { return tag == t; }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type type)
@@ -144,7 +142,6 @@ namespace UnityEngine
     {
         internal bool enabledField = true;
         public bool enabled { get { return enabledField; } set { Engine.SetEnabled(this, value); } }
-        public bool isActiveAndEnabled { get { return enabledField && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -178,7 +175,6 @@ namespace UnityEngine
     }
 
     public enum Space { World, Self }
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }

@@ -44,8 +44,6 @@ namespace UnityEngine
         public static int globalMaximumLOD { get { return lod; } set { lod = value; Debug.Log("Shader LOD " + value); } }
     }
 
-    public class Texture : Object { }
-
     public class Material : Object
     {
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
@@ -61,11 +59,10 @@ namespace UnityEngine
             mainTextureOffset = source.mainTextureOffset;
         }
 
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+        public Color color { get { return colors.TryGetValue("_Color", out Color c) ? c : Color.white; } set { SetColor("_Color", value); } }
         public void SetFloat(string property, float value) { floats[property] = value; }
         public float GetFloat(string property) { return floats.TryGetValue(property, out float f) ? f : 0f; }
         public void SetColor(string property, Color value) { colors[property] = value; }
-        public Color GetColor(string property) { return colors.TryGetValue(property, out Color c) ? c : Color.white; }
     }
 
     public class Renderer : Component

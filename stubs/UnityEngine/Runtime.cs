@@ -148,9 +148,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Forgets what was read, so the file is read again (a new run of the app).</summary>
-        public static void Reload() { values = null; }
-
         public static int GetInt(string key, int defaultValue = 0)
         {
             return Values.TryGetValue(key, out string v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i) ? i : defaultValue;
