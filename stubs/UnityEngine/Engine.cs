@@ -96,9 +96,7 @@ namespace UnityEngine
         static List<T> FindAll<T>() where T : Behaviour
         {
             List<T> list = new List<T>();
-            foreach (GameObject go in objects.ToArray())
-                if (go.activeInHierarchy)
-                    foreach (Component c in go.components.ToArray()) if (c is T t && t.enabledField && !t.destroyed) list.Add(t);
+            foreach (T t in Live<T>()) if (t.enabledField) list.Add(t);
             return list;
         }
 
@@ -181,17 +179,7 @@ namespace UnityEngine
             bool now = go.activeInHierarchy;
             if (deferring > 0 || now == wasActive) return;
             if (now) WakeHierarchy(go);
-            else
-            {
-                // The hierarchy is already off; its scripts are told as Unity tells them.
-                bool self = go.activeSelfField;
-                go.activeSelfField = true;
-                Transform p = go.transform.parentField;
-                go.transform.parentField = null;
-                SleepHierarchy(go);
-                go.transform.parentField = p;
-                go.activeSelfField = self;
-            }
+            else SleepHierarchy(go);
         }
 
         internal static void SetEnabled(Behaviour b, bool value)
@@ -395,7 +383,7 @@ namespace UnityEngine
             {
                 ParameterInfo[] ps = m.GetParameters();
                 object result = m.Invoke(mb, ps.Length == 0 ? null : new[] { arg ?? (ps[0].HasDefaultValue ? ps[0].DefaultValue : null) });
-                if (result is IEnumerator routine && (name == "Start" || ps.Length == 0 && m.ReturnType == typeof(IEnumerator))) StartCoroutine(mb, routine);
+                if (result is IEnumerator routine) StartCoroutine(mb, routine);
             }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
             return true;
