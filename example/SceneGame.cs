@@ -61,7 +61,9 @@ public static partial class Scene
             Category("Can", false, "Cannon_Fire", "Cannon_MG_Fire", "Cannon_MG_Rico", "Sniper_Fire", "DryFire", "FM_Cannon_Fire"),
             Category("SFX", true, "Enemy_Loop", "Reload"),
             Category("SFX", false, "Enemy_Pass", "Enemy_Explo_Near", "Enemy_Explo_Far", "Enemy_Dive_Near", "Enemy_Dive_Far", "Ground_Explo",
-                "Blimp_Death", "Reload_Stop", "PowerUp_Pickup", "PowerUp_End", "UI_Purchase", "UI_PurchaseFail", "Start_Proto", "VO_Wahoo", "VO_Pudding", "VO_Sailing") };
+                "Blimp_Death", "Reload_Stop", "PowerUp_Pickup", "PowerUp_End", "Start_Proto", "VO_Wahoo", "VO_Pudding", "VO_Sailing"),
+            // The shop's sounds play on the upgrade screen, where GameManager turns "SFX" down.
+            Category("UI", false, "UI_Purchase", "UI_PurchaseFail") };
         AudioItem coin = Item("Coin_Pickup", false);
         coin.SubItemPickMode = AudioPickSubItemMode.Sequence;
         coin.subItems = new[] { Sub("Coin_1"), Sub("Coin_2"), Sub("Coin_3"), Sub("Coin_4") };
@@ -213,6 +215,7 @@ public static partial class Scene
         charge.cannonShotPrefabLight = Effect("ShotLight");
         charge.cannonShotPrefabMedium = Effect("ShotMedium");
         charge.cannonShotPrefabHeavy = Effect("ShotHeavy");
+        charge.zoomable = true;
 
         CannonMachine machine = CannonBase<CannonMachine>("CannonMachine", global::Level.CannonMachine, Direction.Right, new Vector3(3, 3, 5), 90);
         machine.barrelRotationTransform = Part("Barrels", machine.cannonEnd.parent, Vector3.zero);
@@ -306,7 +309,11 @@ public static partial class Scene
                 EnemySpawner spawner = Add<EnemySpawner>(s);
                 spawner.cannonType = level;
                 spawner.path = path;
-                spawner.formationsPerLap = new[] { new EnemySpawner.FormationsPerLap { formations = waves[i] } };
+                // The same waves every round that the per-round tables cover (ten, as
+                // pointsForPerfectAccuracyPerDifficulty), the final loop's too.
+                spawner.formationsPerLap = new EnemySpawner.FormationsPerLap[10];
+                for (int round = 0; round < spawner.formationsPerLap.Length; round++)
+                    spawner.formationsPerLap[round] = new EnemySpawner.FormationsPerLap { formations = waves[i] };
             }
         }
         tracks.SetActive(false);

@@ -109,7 +109,7 @@ public class CannonControl : MonoBehaviour
 	}
 
 	public static bool ControlEnabled { get; set; }
-	public static bool DoubleDamage { get; private set; }
+	public static bool DoubleDamage { get; internal set; }
 
 	public static CannonControl Inst
 	{
@@ -499,8 +499,6 @@ public class CannonControl : MonoBehaviour
 			}
 		}, true);
 
-		// The running timer is stored on GameManager.
-		GameManager.Inst.PowerupCoroutine = coroutine;
 		StartCoroutine(coroutine);
 	}
 }

@@ -1018,7 +1018,7 @@ public class GameManager : MonoBehaviour {
         }));
 
         // PowerupCoroutine is kept so StopPowerup can stop this exact timer. Starting a second
-        // bonus replaces the reference to the first.
+        // coins bonus replaces the reference to the first.
         StartCoroutine(PowerupCoroutine = EdUtils.TimerLoop(coinPowerUpTime, (f) => {
             // f is the timer's fraction, so this is the whole seconds it maps to. For example,
             // coinPowerUpTime 75 and f 0.2 give 15, shown as "0:15"; f 1 gives 75, shown as
@@ -1068,11 +1068,13 @@ public class GameManager : MonoBehaviour {
     }
 
 	private void StopPowerup() {
-		// The coroutine is stopped only while a bonus is active; the bonus animations are hidden
-		// either way.
+		// The timers are stopped only while a bonus is active (the damage timer runs on
+		// CannonControl); the bonuses and their animations end either way.
 		if (DoubleCoins || CannonControl.DoubleDamage) {
             StopCoroutine(PowerupCoroutine);
+            CannonControl.Inst.StopAllCoroutines();
         }
+		DoubleCoins = CannonControl.DoubleDamage = false;
 
 		coinsAnim.gameObject.SetActive(false);
         damageAnim.gameObject.SetActive(false);

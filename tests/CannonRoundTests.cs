@@ -52,14 +52,17 @@ public class CannonRoundTests
     [Fact]
     public void TheUpgradeScreenSumsUpTheRoundAndTheShopSpendsCoins()
     {
-        string o = Start.Play(Start.ChargeRound + "/read Upgrade/click Continue/wait 1/click BuyAccuracy/click BuyRepair/click BuyDamage/click Continue/wait 3");
+        string o = Start.Play(Start.ChargeRound + "/read Upgrade/click Continue/wait 1/click BuyAccuracy/click BuyRepair/click BuyDamage/audio/click Continue/wait 3");
         Assert.Contains("  RoundComplete: LEVEL 1 COMPLETE\n  EnemyCount: 1/9\n  EnemyCountBonus: \n  Accuracy: ", o);
         Assert.Contains("  CoinsEarned: 100\n  AccuracyCost: 50\n  MaxHealthCost: 50\n  DamageCost: 50\n  RepairCost: 40", o);
         string[] s = Start.Statuses(o);
-        Assert.StartsWith("[Eor] level CannonMachine", s[s.Length - 6]);
-        Assert.Contains("coins 50 ", s[s.Length - 5]);
-        Assert.Contains("health 100/100 coins 10 ", s[s.Length - 4]);
-        Assert.Contains("coins 10 ", s[s.Length - 3]);
+        Assert.StartsWith("[Eor] level CannonMachine", s[s.Length - 7]);
+        Assert.Contains("coins 50 ", s[s.Length - 6]);
+        Assert.Contains("health 100/100 coins 10 ", s[s.Length - 5]);
+        Assert.Contains("coins 10 ", s[s.Length - 4]);
+        // The shop's sounds are heard on the upgrade screen, where the SFX category is turned down.
+        Assert.Contains("  UI_Purchase (UI_Purchase) volume 1 ", o);
+        Assert.Contains("  UI_PurchaseFail (UI_PurchaseFail) volume 1 ", o);
         Assert.Contains("[Help] level CannonMachine", Start.Last(o));
         Assert.Contains("note \"Hit them with all you've got.\"", Start.Last(o));
     }

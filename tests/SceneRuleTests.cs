@@ -159,6 +159,9 @@ public class SceneRuleTests
         Assert.Equal(80f + 20f, plane.StartingHealth);
         Assert.Equal(40f + 3f, plane.StartingSpeed);
         Assert.Equal(1.8f, plane.StartingFiringInterval.min, 3);
+        // The loop's rounds have their own waves, so the last spawner still sends the blimp.
+        Engine.Find("Spawner_CannonCharge_3").SendMessage("OnTriggerEnter", Ship.Inst.hull.GetComponent<Collider>());
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<EnemyBlimp>());
         for (int i = 0; i < 3; i++) GameScripter.Inst.LevelFinished();
         Assert.Equal(Level.CannonCharge, GameScripter.CurrentLevel);
         Assert.Equal(4, GameManager.Difficulty);
@@ -194,5 +197,18 @@ public class SceneRuleTests
         Run(5.6f);
         Assert.False(GameManager.DoubleCoins);
         Assert.Equal("0:00", GameManager.Inst.coinsText.text);
+
+        // A reset ends both bonuses and stops their timers: a bonus taken after it runs its full time.
+        GameManager.Inst.StartDoubleCoins("PowerUp_End");
+        CannonControl.Inst.StartDoubleDamage("PowerUp_End");
+        Run(5f);
+        GameManager.Inst.RestartGame();
+        Assert.False(GameManager.DoubleCoins);
+        Assert.False(CannonControl.DoubleDamage);
+        GameManager.Inst.StartDoubleCoins("PowerUp_End");
+        CannonControl.Inst.StartDoubleDamage("PowerUp_End");
+        Run(11f);
+        Assert.True(GameManager.DoubleCoins);
+        Assert.True(CannonControl.DoubleDamage);
     }
 }

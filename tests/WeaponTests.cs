@@ -43,6 +43,11 @@ public class WeaponTests
         Assert.Contains("sights off", s[s.Length - 5]);
         Assert.Contains("sights on", s[s.Length - 3]);
         Assert.Contains("sights off", s[s.Length - 1]);
+        string c = Start.Play(Start.NewGame + "/click Zoom/wait 1/down Fire/wait 1/up Fire/click Zoom/wait 1");
+        s = Start.Statuses(c);
+        Assert.Contains("hits 0/0 | cannon CannonCharge sights on", s[s.Length - 5]);
+        Assert.Contains("hits 0/1 | cannon CannonCharge sights on", s[s.Length - 3]);
+        Assert.Contains("cannon CannonCharge sights off", s[s.Length - 1]);
     }
 
     [Fact]

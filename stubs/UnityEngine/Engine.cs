@@ -463,6 +463,11 @@ namespace UnityEngine
             if (routine != null) Stop(routine);
         }
 
+        internal static void StopAllCoroutines(MonoBehaviour owner)
+        {
+            foreach (Coroutine co in coroutines.ToArray()) if (co.owner == owner) Stop(co);
+        }
+
         static void Stop(Coroutine co) { co.done = true; coroutines.Remove(co); }
 
         internal static void Invoke(MonoBehaviour mb, string method, float time)

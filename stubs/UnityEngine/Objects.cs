@@ -151,6 +151,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutine(this, routine); }
         public void StopCoroutine(Coroutine routine) { Engine.StopCoroutine(this, routine); }
+        public void StopAllCoroutines() { Engine.StopAllCoroutines(this); }
         public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
     }
 
