@@ -32,6 +32,7 @@ public class CameraManager : MonoBehaviour
 	private Transform fromTransform;
 	private Transform toTransform;
 	private float lerpCounter;
+	private float lerpDuration;
 	
 	private float origFov;
 	
@@ -208,14 +209,14 @@ public class CameraManager : MonoBehaviour
 			
 			if (toTransform != null) {
 				if (anim.GetCurrentAnimatorStateInfo(0).normalizedTime >= 1f) {
-					lerpCounter = lerpTime;
+					lerpCounter = lerpDuration = lerpTime;
 				}
 			}
 		} else {
-			// Progress is 1 − counter/lerpTime. For example, lerpTime 2 with 0.5 s left gives
-			// 0.75.
-			T.position = Vector3.Lerp(fromTransform.position, toTransform.position, 1f-(lerpCounter/lerpTime));
-			T.rotation = Quaternion.Lerp(fromTransform.rotation, toTransform.rotation, 1f-(lerpCounter/lerpTime));
+			// Progress is 1 − counter/duration of this transition. For example, a 2 s transition with
+			// 0.5 s left gives 0.75.
+			T.position = Vector3.Lerp(fromTransform.position, toTransform.position, 1f-(lerpCounter/lerpDuration));
+			T.rotation = Quaternion.Lerp(fromTransform.rotation, toTransform.rotation, 1f-(lerpCounter/lerpDuration));
 		}
 		
 		// Shake is added after the base pose is set each frame, so offsets never accumulate.
@@ -231,7 +232,7 @@ public class CameraManager : MonoBehaviour
 		fromTransform = from;
 		toTransform = to;
 		// -1 means use the default lerpTime.
-		lerpCounter = (transitionTime == -1f) ? lerpTime : transitionTime;
+		lerpCounter = lerpDuration = (transitionTime == -1f) ? lerpTime : transitionTime;
 	}
 	
 	/// <summary>

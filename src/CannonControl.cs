@@ -470,6 +470,9 @@ public class CannonControl : MonoBehaviour
 
 	public void StartDoubleDamage(string endSound)
 	{
+		// A second damage bonus taken while one runs replaces its timers (the only coroutines here).
+		if (DoubleDamage)
+			StopAllCoroutines();
 		DoubleDamage = true;
 
 		GameManager.Inst.damageAnim.gameObject.SetActive(true);

@@ -143,7 +143,8 @@ public class CannonSniper : Cannon {
             CameraManager.Inst.ToggleIronSights();
             return;
         }
-        if (fireCounter != 0 || reloading)
+        // No shot while a reload is timing, even with rounds left.
+        if (fireCounter != 0 || !reloadClickable)
             return;
         AudioController.Play("Sniper_Fire");
         scopeAnimator.Play("Fire", 0, 0f);

@@ -87,7 +87,8 @@ public class EnemyBlimp : Enemy {
         }
 
         for (int i = 0; i < weapons.Length; i++) {
-            weapons[i].enabled = true;
+            // Switched on when the entry ends.
+            weapons[i].enabled = false;
             weapons[i].coolMinTime = StartingFiringInterval.min;
             weapons[i].coolMaxTime = StartingFiringInterval.max;
             weapons[i].Damage = StartingWeaponDamage;
@@ -119,7 +120,7 @@ public class EnemyBlimp : Enemy {
                         weapons[i].enabled = true;
                     }
                 } else
-                    t.localPosition = Vector3.Lerp(spawnLocalOffset, fightLocalOffset, entryCurve.Evaluate(1f - (entryCounter / entryTime)));
+                    t.localPosition = Vector3.Lerp(spawnLeft ? spawnLocalOffset.InvertX() : spawnLocalOffset, fightLocalOffset, entryCurve.Evaluate(1f - (entryCounter / entryTime)));
             } else {
                 t.localPosition = fightLocalOffset + GetDriftPos();
             }
@@ -144,14 +145,14 @@ public class EnemyBlimp : Enemy {
         HitHitBox = hitBox;
         // Kill scoring happens here, at once, and Dead stops it being scored twice before the
         // delayed damage lands.
-        if (Health - damage <= 0f && !Dead) {
+        if (Health - PendingDamage <= 0f && !Dead) {
             for (int i = 0; i < weapons.Length; i++) {
                 weapons[i].enabled = false;
             }
             GameManager.Inst.ScoreKill(enemyType);
             Dead = true;
         }
-        StartCoroutine(DelayedDamage(timeTilHit, damage, hitBox, damageForce));
+        StartCoroutine(DelayedDamage(timeTilHit, PendingDamage, hitBox, damageForce));
     }
 
     public void DestroyMarker(HitBox hitbox) {

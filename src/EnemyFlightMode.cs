@@ -81,7 +81,7 @@ public class EnemyFlightMode : Enemy {
                     Marker.framePopupAnim.Play("Death", 0, 0f);
                     Marker.Triggered = true;
                 }
-                GameManager.Inst.ScoreKill(Enemy.EnemyType.Normal);
+                GameManager.Inst.ScoreKill(enemyType);
                 Pooling.Instantiate(EnemyManager.Inst.explosionPrefabs[Random.Range(0, EnemyManager.Inst.explosionPrefabs.Length)], hitbox.position, Quaternion.identity);
                 Dead = true;
             }

@@ -131,11 +131,12 @@ public class EnemyManager : MonoBehaviour
             for (int i = 0; i < spawnNumEnemies; i++)
             {
                 // Retries until the random point keeps spawnMinProximity from every live enemy; if
-                // the area cannot fit that many enemies this loop never ends.
+                // the area cannot fit that many enemies, the 50th point tried is used.
+                int tries = 0;
                 do
                 {
                     spawnPos = GetSpawnPos();
-                } while (!CheckSpawnPos(spawnPos));
+                } while (!CheckSpawnPos(spawnPos) && ++tries < 50);
                 SpawnEnemy(spawnPos, Vector3.zero, spawnOffset, enemyPrefabs[UnityEngine.Random.Range(0, enemyPrefabs.Length)]);
             }
         }
@@ -156,7 +157,7 @@ public class EnemyManager : MonoBehaviour
             {
                 // Locator offsets are turned by the aimer rotation so the formation faces the
                 // player; the raw local position also becomes the enemy's Offset.
-                SpawnEnemy(spawnCenterPos + camRot * formation.enemyLocators[i].localPosition, formation.enemyLocators[i].localPosition, formation.enemyLocators[i].localRotation, formation.enemyLocators[i].enemyPrefab);
+                SpawnEnemy(spawnCenterPos + camRot * formation.enemyLocators[i].localPosition, formation.enemyLocators[i].localRotation, formation.enemyLocators[i].localPosition, formation.enemyLocators[i].enemyPrefab);
             }
         }
 
@@ -184,8 +185,7 @@ public class EnemyManager : MonoBehaviour
 
         for (int i = 0; i < formation.enemyLocators.Length; i++)
         {
-            // Here position and rotation are passed in the opposite order to the ground spawn,
-            // matching SpawnEnemy's rotation-before-offset parameters.
+            // Rotation before offset, as SpawnEnemy takes them.
             SpawnEnemy(splineLocator.position + formation.enemyLocators[i].localPosition, formation.enemyLocators[i].localRotation, formation.enemyLocators[i].localPosition, formation.enemyLocators[i].enemyPrefab, splineLocator, formationTransform);
         }
 

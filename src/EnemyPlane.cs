@@ -385,9 +385,8 @@ public class EnemyPlane : Enemy
         PendingDamage = damage == 0 ? Health : damage;
         PendingDamageForce = damageForce;
         HitHitBox = hitBox;
-        // Firing stops early when this hit will kill, before the damage lands; this compares raw
-        // damage, not PendingDamage.
-        if (Health - damage <= 0)
+        // Firing stops early when this hit will kill, before the damage lands.
+        if (Health - PendingDamage <= 0)
         {
             weapon.enabled = false;
         }

@@ -9,7 +9,7 @@ public class EnviroLod : MonoBehaviour
     public GameObject[] objectsToDisable;
     private bool subscribed;
 
-    private void Awake()
+    private void OnEnable()
     {
         if (LowEndDevice.IsLowEnd)
         {

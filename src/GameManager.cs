@@ -168,9 +168,9 @@ public class GameManager : MonoBehaviour {
     }
     public static int RepairCost {
         get {
-            // There is one cost per repair already bought; the array needs an entry for every
-            // Repairs count reached.
-            return Inst.costPerRepairsUsed[Repairs];
+            // There is one cost per repair already bought; past the array's end the last cost
+            // repeats.
+            return Inst.costPerRepairsUsed[Mathf.Min(Repairs, Inst.costPerRepairsUsed.Length - 1)];
         }
     }    
     public static int Repairs {
@@ -853,11 +853,11 @@ public class GameManager : MonoBehaviour {
 
     public void PurchaseRepair() {
         // Repairs have no cap; only cost limits them.
-        if (CurrentScore < costPerRepairsUsed[Repairs]) {
+        if (CurrentScore < RepairCost) {
              AudioController.Play("UI_PurchaseFail");
             return;
         }
-        CurrentScore -= costPerRepairsUsed[Repairs];
+        CurrentScore -= RepairCost;
         UpdateScore();
         Repairs++;
         Ship.Inst.Repair(false);
@@ -1008,6 +1008,9 @@ public class GameManager : MonoBehaviour {
     }
 
     public void StartDoubleCoins(string endSound) {
+        // A second coins bonus taken while one runs replaces its timer.
+        if (DoubleCoins)
+            StopCoroutine(PowerupCoroutine);
         DoubleCoins = true;
         coinsAnim.gameObject.SetActive(true);
         coinsAnim.Play("In", 0);
@@ -1017,8 +1020,7 @@ public class GameManager : MonoBehaviour {
             coinsAnim.SetTrigger("Low");
         }));
 
-        // PowerupCoroutine is kept so StopPowerup can stop this exact timer. Starting a second
-        // coins bonus replaces the reference to the first.
+        // PowerupCoroutine is kept so StopPowerup can stop this exact timer.
         StartCoroutine(PowerupCoroutine = EdUtils.TimerLoop(coinPowerUpTime, (f) => {
             // f is the timer's fraction, so this is the whole seconds it maps to. For example,
             // coinPowerUpTime 75 and f 0.2 give 15, shown as "0:15"; f 1 gives 75, shown as

@@ -33,7 +33,7 @@ public class HitBox : MonoBehaviour {
 	// starts for this hit box.
 	if (this.initHealthPerRound.Length > 0)
 		if (GameManager.Difficulty >= this.initHealthPerRound.Length)
-			this.health = this.initHealthPerRound[this.initHealthPerRound.Length-1] + (this.initHealthPerRound.Length-1) * this.initHealthPerFinalLoop;
+			this.health = this.initHealthPerRound[this.initHealthPerRound.Length-1] + (GameManager.Difficulty - (this.initHealthPerRound.Length-1)) * this.initHealthPerFinalLoop;
 		else
 			this.health = this.initHealthPerRound[GameManager.Difficulty];
 

@@ -96,12 +96,10 @@ public class SceneStreaming : MonoBehaviour {
 		spawnCenterPos = camT.position + r * region.x + f * region.y;
 		spawnCenterPos.y = this.sceneryObjectHeight;
 		
-		// The offset is in world X/Z and sized from initialSpawnArea, not from region, and it is
-		// not rotated with the camera.
-		return spawnCenterPos + new Vector3(
-			Random.Range(-this.initialSpawnArea.width/2, this.initialSpawnArea.width/2), 
-			0, 
-			Random.Range (-this.initialSpawnArea.height/2, this.initialSpawnArea.height/2));
+		// The offset is sized from region and turned with the camera, kept on the scenery's height.
+		Vector3 offset = r * Random.Range(-region.width/2, region.width/2) + f * Random.Range (-region.height/2, region.height/2);
+		offset.y = 0;
+		return spawnCenterPos + offset;
 	}
 	public bool CheckSpawnPos (Vector3 pos) {	//Verifica se a posição de spawn é viável espaçada de outros objetos
 		for (int i=0; i<this.sceneryObjects.Count; i++) {

@@ -19,7 +19,7 @@ public class TankTranslator : MonoBehaviour
 		}
 		
 		if (translation != Vector3.zero) {
-			transform.Translate(translation);
+			transform.Translate(translation, Space.World);
 			if (TrailTranslationEnabled) {
 				// Trails are shifted by the same offset so they jump along with the tank.
 				foreach (TrailRenderer_Base trail in GetComponentsInChildren<TrailRenderer_Base>()) {

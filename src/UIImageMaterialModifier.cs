@@ -18,4 +18,8 @@ public class UIImageMaterialModifier : MonoBehaviour {
     void Update() {
         mat.SetFloat(propertyName, value);
     }
+
+    void OnDestroy() {
+        Destroy(mat);
+    }
 }

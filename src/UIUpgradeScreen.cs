@@ -104,6 +104,7 @@ public class UIUpgradeScreen : MonoBehaviour {
         // Checks the health bar's target value, so it ignores any refill animation still playing.
         repairButton.SetActive((Ship.Inst.healthBar.NormalisedValue != 1f));
 
-        AudioController.Play("UI_Purchase");
+        if (playCashSound)
+            AudioController.Play("UI_Purchase");
     }
 }

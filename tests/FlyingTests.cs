@@ -16,7 +16,7 @@ public class FlyingTests
         Assert.Contains("round score 5 | kills 0/2", o);
         Assert.Contains("steered (0.32,0,0) ship scale 0.5", o);
         Assert.Contains("round score 35 | kills 2/2", s[s.Length - 4]);
-        Assert.Equal(Health(s[s.Length - 4]) + 30, Health(s[s.Length - 3]));
+        Assert.Equal(System.Math.Min(Health(s[s.Length - 4]) + 30, 100), Health(s[s.Length - 3]));
         Assert.Equal(Health(s[s.Length - 3]) - 15, Health(s[s.Length - 2]));
         Assert.Contains("% steered (3.", o);
         Assert.StartsWith("[Eor] level CannonSniper", s[s.Length - 1]);
@@ -30,7 +30,7 @@ public class FlyingTests
         string[] s = Start.Statuses(o);
         Assert.Contains("LOG Movie: Neverland_In.mp4", o);
         Assert.Contains("[FlyingMode] level Neverland", o);
-        Assert.Contains("level Neverland round 0 difficulty 2 | health 3/100 coins 320 round score 15 ", s[s.Length - 7]);
+        Assert.Contains("level Neverland round 0 difficulty 2 | health 58/100 coins 320 round score 15 ", s[s.Length - 7]);
         Assert.Contains("rope 5 points", o);
         Assert.StartsWith("[Eor]", s[s.Length - 6]);
         Assert.Contains("  CompletedTitle: BONUS LEVEL COMPLETE", o);

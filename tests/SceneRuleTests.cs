@@ -127,6 +127,18 @@ public class SceneRuleTests
     }
 
     [Fact]
+    public void TheIronSightsTransitionBlendsOverItsOwnTime()
+    {
+        Load();
+        GameManager.Inst.StartGame();
+        Run(4f);
+        Cannon cannon = CannonControl.Inst.CurrentCannon;
+        CameraManager.Inst.SetIronSights(true);
+        Run(0.25f);
+        Assert.Equal(0f, (Vector3.Lerp(cannon.cameraPosition.position, cannon.cannonEnd.position, 0.5f) - CameraManager.T.position).magnitude, 1);
+    }
+
+    [Fact]
     public void PurchasesCostMoreEachLevelStopAtFiveAndRefuseWhenShort()
     {
         Load();
@@ -143,6 +155,10 @@ public class SceneRuleTests
         GameManager.Inst.PurchaseDamage();
         Assert.Equal(0, GameManager.DamageLevel);
         Assert.Equal(0, GameManager.CurrentScore);
+        // Repairs have no cap: past the cost table the last cost repeats.
+        GameManager.Inst.AddScore(100000);
+        for (int i = 0; i < 31; i++) GameManager.Inst.PurchaseRepair();
+        Assert.Equal(620, GameManager.RepairCost);
     }
 
     [Fact]
@@ -161,26 +177,48 @@ public class SceneRuleTests
         Assert.Equal(1.8f, plane.StartingFiringInterval.min, 3);
         // The loop's rounds have their own waves, so the last spawner still sends the blimp.
         Engine.Find("Spawner_CannonCharge_3").SendMessage("OnTriggerEnter", Ship.Inst.hull.GetComponent<Collider>());
-        Assert.NotNull(UnityEngine.Object.FindObjectOfType<EnemyBlimp>());
+        EnemyBlimp blimp = UnityEngine.Object.FindObjectOfType<EnemyBlimp>();
+        // An engine holds 80 + 20 at difficulty 3: a hit of 101 (67.4 times 1.5) destroys it.
+        int engines = blimp.MarkerAssignments.Count;
+        blimp.propellers[0].GetComponent<HitBox>().Hit(0.0001f, 67.4f, 1f);
+        Run(0.1f);
+        Assert.Equal(engines - 1, blimp.MarkerAssignments.Count);
         for (int i = 0; i < 3; i++) GameScripter.Inst.LevelFinished();
         Assert.Equal(Level.CannonCharge, GameScripter.CurrentLevel);
         Assert.Equal(4, GameManager.Difficulty);
     }
 
     [Fact]
-    public void TwoLethalHitsOnTheBlimpScoreItOnce()
+    public void PlanesFlyToTheirLocatorsAndLethalHitsScoreTheBlimpOnce()
     {
         Load();
         GameManager.Inst.StartGame();
-        EnemyManager.Inst.SpawnEnemies(Engine.Find("Spawner_CannonCharge_3").GetComponent<EnemySpawner>().formationsPerLap[0].formations[0]);
+        GameObject wave = Engine.Find("Spawner_CannonCharge_0").GetComponent<EnemySpawner>().formationsPerLap[0].formations[0];
+        EnemyManager.Inst.SpawnEnemies(wave);
+        EnemyFormation.EnemyLocator[] locators = wave.GetComponent<EnemyFormation>().enemyLocators;
+        EnemyPlane[] planes = UnityEngine.Object.FindObjectsOfType<EnemyPlane>();
+        Assert.Equal(locators.Length, planes.Length);
+        foreach (EnemyFormation.EnemyLocator l in locators)
+            if (l.localPosition != Vector3.zero) Assert.Contains(planes, p => p.Offset == l.localPosition);
+        // Zero damage is lethal: the plane stops firing at once.
+        planes[0].Damage(1f, 0f, planes[0].transform, 1f);
+        Assert.False(planes[0].weapon.enabled);
+        EnemyManager.Inst.Reset();
+
+        GameObject boss = Engine.Find("Spawner_CannonCharge_3").GetComponent<EnemySpawner>().formationsPerLap[0].formations[0];
+        boss.GetComponent<EnemyFormation>().enemyLocators[0].enemyPrefab.GetComponent<EnemyBlimp>().spawnLeft = true;
+        EnemyManager.Inst.SpawnEnemies(boss);
         EnemyBlimp blimp = UnityEngine.Object.FindObjectOfType<EnemyBlimp>();
+        Run(0.1f);
+        Assert.True(blimp.transform.localPosition.x * blimp.spawnLocalOffset.x < 0f);
         Transform body = blimp.transform.Find("Body");
         int before = GameManager.CurrentScore;
-        blimp.Damage(0.1f, 500f, body, 1f);
-        blimp.Damage(0.1f, 500f, body, 1f);
+        blimp.Damage(0.1f, 0f, body, 1f);
         Assert.Equal(before + 100, GameManager.CurrentScore);
+        blimp.Damage(0.1f, 500f, body, 1f);
         Run(0.5f);
         Assert.Equal(before + 100, GameManager.CurrentScore);
+        Assert.True(blimp.Health <= 0f);
     }
 
     [Fact]
@@ -208,6 +246,13 @@ public class SceneRuleTests
         GameManager.Inst.StartDoubleCoins("PowerUp_End");
         CannonControl.Inst.StartDoubleDamage("PowerUp_End");
         Run(11f);
+        Assert.True(GameManager.DoubleCoins);
+        Assert.True(CannonControl.DoubleDamage);
+
+        // A second bonus taken while one runs replaces its timer: the first no longer ends it.
+        GameManager.Inst.StartDoubleCoins("PowerUp_End");
+        CannonControl.Inst.StartDoubleDamage("PowerUp_End");
+        Run(6f);
         Assert.True(GameManager.DoubleCoins);
         Assert.True(CannonControl.DoubleDamage);
     }

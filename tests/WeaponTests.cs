@@ -23,15 +23,18 @@ public class WeaponTests
         string o = Start.Play(Start.ChargeRound + Start.MachineRound + Start.Flying1 +
             "/click Continue/wait 3/click HelpSniper1Next/click HelpSniper2Close/wait 3/down Fire/up Fire" +
             "/down Fire/up Fire/wait 0.6/down Fire/up Fire/wait 0.6/down Fire/up Fire/wait 0.6/down Fire/up Fire/wait 0.6/down Fire/up Fire/wait 0.6" +
-            "/down Fire/up Fire/audio/wait 2.5/down Fire/up Fire");
+            "/down Fire/up Fire/audio/wait 2.5/down Fire/up Fire/wait 0.6/click ReloadButton/down Fire/up Fire");
         string[] s = Start.Statuses(o);
         Assert.Contains("hits 0/0 | cannon CannonSniper sights on", System.Array.Find(s, l => l.Contains("sights on")));
         Assert.Contains("hits 0/5 | cannon CannonSniper sights on reticle 0.5", o);
-        Assert.Contains("screens HUD,Reload,Health,Coin", s[s.Length - 4]);
+        Assert.Contains("screens HUD,Reload,Health,Coin", s[s.Length - 8]);
         Assert.Contains("  DryFire (DryFire)", o);
-        Assert.Contains("hits 0/5 |", s[s.Length - 3]);
-        Assert.Contains("screens HUD,Health,Coin", s[s.Length - 2]);
+        Assert.Contains("hits 0/5 |", s[s.Length - 7]);
+        Assert.Contains("screens HUD,Health,Coin", s[s.Length - 6]);
+        Assert.Contains("hits 0/6 |", s[s.Length - 5]);
+        // A manual reload with rounds left: no shot until it ends.
         Assert.Contains("hits 0/6 |", s[s.Length - 1]);
+        Assert.Contains("screens HUD,Reload,Health,Coin", s[s.Length - 1]);
     }
 
     [Fact]
