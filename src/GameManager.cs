@@ -87,6 +87,7 @@ public class GameManager : MonoBehaviour {
         get;
         set;
     }
+    IEnumerator powerupLowCoroutine;
 
     public static Dictionary<Enemy.EnemyType, int> enemyPointsTable;
     public static int Difficulty {
@@ -1008,19 +1009,21 @@ public class GameManager : MonoBehaviour {
     }
 
     public void StartDoubleCoins(string endSound) {
-        // A second coins bonus taken while one runs replaces its timer.
-        if (DoubleCoins)
+        // A second coins bonus taken while one runs replaces its timer and its "Low" warning.
+        if (DoubleCoins) {
             StopCoroutine(PowerupCoroutine);
+            StopCoroutine(powerupLowCoroutine);
+        }
         DoubleCoins = true;
         coinsAnim.gameObject.SetActive(true);
         coinsAnim.Play("In", 0);
 
         // The "Low" animation trigger fires three seconds before the timer runs out.
-        StartCoroutine(EdUtils.Delay(coinPowerUpTime - 3, () => {
+        StartCoroutine(powerupLowCoroutine = EdUtils.Delay(coinPowerUpTime - 3, () => {
             coinsAnim.SetTrigger("Low");
         }));
 
-        // PowerupCoroutine is kept so StopPowerup can stop this exact timer.
+        // PowerupCoroutine and powerupLowCoroutine are kept so StopPowerup can stop these exact timers.
         StartCoroutine(PowerupCoroutine = EdUtils.TimerLoop(coinPowerUpTime, (f) => {
             // f is the timer's fraction, so this is the whole seconds it maps to. For example,
             // coinPowerUpTime 75 and f 0.2 give 15, shown as "0:15"; f 1 gives 75, shown as
@@ -1074,6 +1077,7 @@ public class GameManager : MonoBehaviour {
 		// CannonControl); the bonuses and their animations end either way.
 		if (DoubleCoins || CannonControl.DoubleDamage) {
             StopCoroutine(PowerupCoroutine);
+            StopCoroutine(powerupLowCoroutine);
             CannonControl.Inst.StopAllCoroutines();
         }
 		DoubleCoins = CannonControl.DoubleDamage = false;

@@ -248,12 +248,14 @@ public class SceneRuleTests
         Run(11f);
         Assert.True(GameManager.DoubleCoins);
         Assert.True(CannonControl.DoubleDamage);
+        Assert.Equal("In", GameManager.Inst.coinsAnim.CurrentState);
 
-        // A second bonus taken while one runs replaces its timer: the first no longer ends it.
+        // A second bonus taken while one runs replaces its timers: the first neither ends it nor warns early.
         GameManager.Inst.StartDoubleCoins("PowerUp_End");
         CannonControl.Inst.StartDoubleDamage("PowerUp_End");
         Run(6f);
         Assert.True(GameManager.DoubleCoins);
         Assert.True(CannonControl.DoubleDamage);
+        Assert.Equal("In", GameManager.Inst.coinsAnim.CurrentState);
     }
 }
