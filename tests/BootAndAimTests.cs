@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Jobs 1 to 4: boot, starting a game, aiming and the charge cannon.</summary>
+/// <summary>Boot, starting a game, aiming and the charge cannon.</summary>
 public class BootAndAimTests
 {
     [Fact]

@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-/// <summary>Jobs 5 to 8: waves, the boss blimp, game over and the end of round with the upgrade shop.</summary>
+/// <summary>Waves, the boss blimp, game over and the end of round with the upgrade shop.</summary>
 public class CannonRoundTests
 {
     [Fact]

@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Jobs 15 and 16: the flying levels and the bonus level, reached by playing the levels before them.</summary>
+/// <summary>The flying levels and the bonus level, reached by playing the levels before them.</summary>
 public class FlyingTests
 {
     static int Health(string status) { return int.Parse(System.Text.RegularExpressions.Regex.Match(status, @"health (\d+)/").Groups[1].Value); }

@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Jobs 13 and 14: pause and help, settings and links.</summary>
+/// <summary>Pause and help, settings and links.</summary>
 public class MenuTests
 {
     [Fact]

@@ -4,8 +4,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 17 to 19 and the rules the jobs rest on, in the scene the start builds, run in this
-/// process: each test loads the scene anew.
+/// Low-end devices, scenery streaming, the small parts and the rules the game rests on, in the
+/// scene the start builds, run in this process: each test loads the scene anew.
 /// </summary>
 public class SceneRuleTests
 {

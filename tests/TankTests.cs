@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Job 20: the tank trail demo scene.</summary>
+/// <summary>The tank trail demo scene.</summary>
 public class TankTests
 {
     [Fact]

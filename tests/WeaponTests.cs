@@ -1,7 +1,7 @@
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>Jobs 9 to 12: the machine and sniper cannons, iron sights and power-ups.</summary>
+/// <summary>The machine and sniper cannons, iron sights and power-ups.</summary>
 public class WeaponTests
 {
     static int Fired(string status) { return int.Parse(Regex.Match(status, @"hits \d+/(\d+)").Groups[1].Value); }
