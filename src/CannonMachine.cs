@@ -145,7 +145,7 @@ public class CannonMachine : Cannon
 		CannonControl.Inst.ScreenSpaceCheckTarget(new Vector3(Random.Range(-_accuracy, _accuracy), Random.Range(-_accuracy, _accuracy), 0f));
 
 		//Apply miss trail
-		((Component)Pooling.Instantiate(cannonTrailPrefab, cannonEnd.position, cannonEnd.rotation)).GetComponent<CannonballTrail>().InitMiss(CannonControl.Inst.MissPosition, cannonEnd, (CannonControl.Inst.Hit.point - cannonEnd.position).magnitude / cannonballSpeed);
+		Pooling.Instantiate(cannonTrailPrefab, cannonEnd.position, cannonEnd.rotation).GetComponent<CannonballTrail>().InitMiss(CannonControl.Inst.MissPosition, cannonEnd, (CannonControl.Inst.Hit.point - cannonEnd.position).magnitude / cannonballSpeed);
 
 		//Camera shake!!
 		CameraShake.Inst.ShakeCam(Mathf.Lerp(minFireCamShakeDuration, maxFireCamShakeDuration, normalisedSpread), Mathf.Lerp(minFireCamShakeMagnitude, maxFireCamShakeMagnitude, normalisedSpread));
@@ -179,8 +179,8 @@ public class CannonMachine : Cannon
 		if (showAllHelp)
 		{
 			showAllHelp = false;
-			// In show-all mode, the help chain continues with cannons[3].
-			CannonControl.Inst.cannons[3].ShowHelpScreen(true);
+			// In show-all mode, the help chain continues with the sniper cannon.
+			CannonControl.Inst.cannons[(int)Level.CannonSniper].ShowHelpScreen(true);
 		}
 		else
 		{

@@ -160,8 +160,8 @@ public class CannonRegular : Cannon
 		if (showAllHelp)
 		{
 			showAllHelp = false;
-			// In show-all mode, the help chain continues with cannons[1].
-			CannonControl.Inst.cannons[1].ShowHelpScreen(true);
+			// In show-all mode, the help chain continues with the machine cannon.
+			CannonControl.Inst.cannons[(int)Level.CannonMachine].ShowHelpScreen(true);
 		}
 		else
 		{

@@ -39,7 +39,7 @@ public class EnemyFlightMode : Enemy {
         }
 
         if (HealthBar) {
-            Marker.scoreText.text = ((int)(GameManager.enemyPointsTable[enemyType]) * (GameManager.DoubleCoins ? 2 : 1)).ToString();
+            Marker.scoreText.text = (GameManager.enemyPointsTable[enemyType] * (GameManager.DoubleCoins ? 2 : 1)).ToString();
             float dist = (t.position - Ship.Inst.cam.position).magnitude;
             // The offset blends from final to initial as distance reaches markerFarDistance; past
             // that, the Lerp clamps to the initial offset.

@@ -256,16 +256,12 @@ public class GameManager : MonoBehaviour {
 
     public static GameManager Inst {
         get {
-            GameManager ret;
             // Unity's bool check is also false for a destroyed object, so a stale reference is
             // looked up again.
             if (_inst)
-                ret = _inst;
-            else {
-                ret = FindObjectOfType<GameManager>();
-                _inst = ret;
-            }
-            return ret;
+                return _inst;
+            _inst = FindObjectOfType<GameManager>();
+            return _inst;
         }
     }
 
@@ -483,7 +479,7 @@ public class GameManager : MonoBehaviour {
             Ship.Inst.Health = Ship.MaxHealth * Mathf.Max(levelStartHealth, 0.5f);
 
             if (CannonControl.Inst.CurrentCannon.type == Level.CannonMachine) {
-                CannonControl.Inst.cannons[0].mainReticle.gameObject.SetActive(false);
+                CannonControl.Inst.cannons[(int)Level.CannonCharge].mainReticle.gameObject.SetActive(false);
             }
         }
 
@@ -948,7 +944,7 @@ public class GameManager : MonoBehaviour {
 
     public void ShowHelpScreen(bool showAll = false) {
         if (showAll) {
-            CannonControl.Inst.cannons[0].ShowHelpScreen(true);
+            CannonControl.Inst.cannons[(int)Level.CannonCharge].ShowHelpScreen(true);
             return ;
         }
         // This sets the state to Help and freezes time until HideHelpScreen restores InGame and a
