@@ -16,7 +16,7 @@ public static partial class Scene
         ship.flyingModeTransform = spline.transform;
         f.splineShipT = spline.transform;
         f.shipT = ship.transform;
-        f.offsetT = GameObject_("ShipOffset").transform;
+        f.offsetT = Engine.Find("ShipOffset").transform;
         f.camT = Go("FlightCamRig").transform;
         f.splinePanT = Go("PanSpline").transform;
         GameObject pan = Go("Pan", f.splinePanT);
@@ -69,7 +69,7 @@ public static partial class Scene
         envManager.environmentParts = new[] { Go("Env_Sea", env.transform), Go("Env_Clouds", env.transform), Go("Env_Night", env.transform) };
         envManager.environmentParts[2].SetActive(false);
 
-        Transform paths = GameObject_("Paths").transform;
+        Transform paths = Engine.Find("Paths").transform;
         f.Track1Rounds = new[] { Course(global::Level.FlyingMode1, new Vector3(600, 30, 0), paths, out f.Track1PowerUps) };
         f.Track2Rounds = new[] { Course(global::Level.FlyingMode2, new Vector3(800, 30, 0), paths, out f.Track2PowerUps) };
         f.Track3Rounds = new[] { Course(global::Level.FlyingMode3, new Vector3(1000, 30, 0), paths, out f.Track3PowerUps) };

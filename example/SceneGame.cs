@@ -323,7 +323,7 @@ public static partial class Scene
     static void ConfigureGameManager()
     {
         EnemyManager em = Object.FindObjectOfType<EnemyManager>();
-        gm.mainMenuCamLocator = GameObject_("MenuCamLocator").transform;
+        gm.mainMenuCamLocator = Engine.Find("MenuCamLocator").transform;
         gm.camAnim = camManager.anim;
         gm.shipCam = camManager;
         gm.enemyPointsAssignments = new[] {
@@ -344,11 +344,11 @@ public static partial class Scene
         for (int i = 0; i < gm.costPerRepairsUsed.Length; i++) gm.costPerRepairsUsed[i] = 40 + 20 * i;
         gm.difficdultyHueProgression = new[] { new HueSet { fogColour = new Color(0.7f, 0.8f, 0.9f), ambientLightColour = Color.white, skyBoxTint = Color.white },
             new HueSet { fogColour = new Color(0.9f, 0.6f, 0.5f), ambientLightColour = new Color(1f, 0.8f, 0.7f), skyBoxTint = new Color(1f, 0.7f, 0.6f) } };
-        gm.mainShipModel = GameObject_("ShipModel");
+        gm.mainShipModel = Engine.Find("ShipModel");
         gm.shipModels = new GameObject[8];
         for (int i = 0; i < 8; i++)
         {
-            gm.shipModels[i] = Go("ShipModel_" + (Level)i, GameObject_("ShipOffset").transform);
+            gm.shipModels[i] = Go("ShipModel_" + (Level)i, Engine.Find("ShipOffset").transform);
             gm.shipModels[i].SetActive(false);
         }
         gm.deathScene = Go("DeathScene");
@@ -403,6 +403,4 @@ public static partial class Scene
     {
         return new GameManager.EnemyPointsAssignment { type = type, pointsPerKill = points };
     }
-
-    static GameObject GameObject_(string name) { return Engine.Find(name); }
 }

@@ -186,7 +186,7 @@ public static partial class Scene
         u.accuracy = Label("Accuracy", up);
         u.accuracyBonus = Label("AccuracyBonus", up);
         u.coinsEarned = Label("CoinsEarned", up);
-        u.coinCounter = Label("CoinCounter", GameObject_("Coin").transform, "0");
+        u.coinCounter = Label("CoinCounter", Engine.Find("Coin").transform, "0");
         u.accuracyCost = Label("AccuracyCost", up);
         u.maxHealthCost = Label("MaxHealthCost", up);
         u.damageCost = Label("DamageCost", up);
