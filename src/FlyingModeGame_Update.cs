@@ -45,7 +45,7 @@ public partial class FlyingModeGame : MonoBehaviour
         }
 
         // The max with 1 means cushioning can only strengthen the normal damping.
-        velocity = Vector3.Lerp(velocity, Vector3.zero, velocityDamping * Mathf.Max(new float[] { cushionHorizRatio, cushionVertRatio, 1f }));
+        velocity = Vector3.Lerp(velocity, Vector3.zero, velocityDamping * Mathf.Max(cushionHorizRatio, cushionVertRatio, 1f));
 
         controlledT.localPosition += velocity * Time.deltaTime * (GameScripter.CurrentLevel == Level.Neverland ? neverlandPanSlowFactor : 1f); //clamped in range
         ClampPosition();
